@@ -8,6 +8,7 @@ using System.Security.Policy;
 using System.Security.Principal;
 using System.Threading;
 using System.Windows;
+using BrameTix.TheViewer;
 
 namespace LytroCompatibleViewer {
 	public partial class App : Application {

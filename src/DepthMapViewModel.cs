@@ -7,7 +7,6 @@ using ELTADEX.Optics.LightField.Lytro.Metadata.Json;
 using System.Windows.Media.Imaging;
 using System.Windows.Controls;
 using System.Windows.Input;
-using ELTADEX.Optics.LightField.Lytro.Visualization;
 using Microsoft.Win32;
 using Cuni.Mff.Ksvi.Cgg.Helpers;
 using System.IO;

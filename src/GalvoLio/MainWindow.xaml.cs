@@ -11,7 +11,7 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 
 using Microsoft.Win32;
-using ELTADEX.DravaRel.Diagnostics;
+using BrameTix.TheViewer;
 using ELTADEX.DravaRel.Text.Json;
 using ELTADEX.DravaRel.Windows.Threading;
 using ELTADEX.Optics.LightField.Lytro.IO;
@@ -199,7 +199,7 @@ namespace LytroCompatibleViewer
             var refocusStack = pictureMetadata.RefocusStack;
             if (refocusStack != null)
               {
-              componentItems[0].ViewType = typeof(WebView);
+              componentItems[0].ViewType = typeof(WebViewModel);
               componentItems[0].FriendlyName = "Prerendered Package";
 
               if (refocusStack.HasImages)
@@ -209,7 +209,7 @@ namespace LytroCompatibleViewer
                   foreach (var index in package.GetComponentIndices(image.Reference))
                     {
                     componentItems[index].FriendlyName = string.Format("Prerendered λ = {0:F2}", image.Lambda);
-                    componentItems[index].ViewType = typeof(ImageView);
+                    componentItems[index].ViewType = typeof(ImageViewModel);
                     }
                   }
                 }
@@ -219,7 +219,7 @@ namespace LytroCompatibleViewer
                 foreach (var index in package.GetComponentIndices(refocusStack.BlockImages.Reference))
                   {
                   componentItems[index].FriendlyName = "Prerendered Refocus Block";
-                  componentItems[index].ViewType = typeof(RefocusImageBlockView);
+                  componentItems[index].ViewType = typeof(RefocusImageBlockViewModel);
                   }
                 }
 
@@ -228,7 +228,7 @@ namespace LytroCompatibleViewer
                 foreach (var index in package.GetComponentIndices(refocusStack.LookupTable.Reference))
                   {
                   componentItems[index].FriendlyName = "Depth Lookup Table";
-                  componentItems[index].ViewType = (refocusStack.LookupTable.Width <= 50 && refocusStack.LookupTable.Height <= 50) ? typeof(DepthLutCoarseView) : typeof(DepthLutFineView);
+                  componentItems[index].ViewType = (refocusStack.LookupTable.Width <= 50 && refocusStack.LookupTable.Height <= 50) ? typeof(DepthLutCoarseViewModel) : typeof(DepthLutFineViewModel);
                   }
                 }
               }
@@ -236,7 +236,7 @@ namespace LytroCompatibleViewer
             var parallaxStack = pictureMetadata.ParallaxStack;
             if (parallaxStack != null)
               {
-              componentItems[0].ViewType = typeof(WebView);
+              componentItems[0].ViewType = typeof(WebViewModel);
               componentItems[0].FriendlyName = "Prerendered Package";
 
               if (parallaxStack.HasImages)
@@ -246,7 +246,7 @@ namespace LytroCompatibleViewer
                   foreach (var index in package.GetComponentIndices(image.Reference))
                     {
                     componentItems[index].FriendlyName = string.Format("Prerendered X = {0:F2}, Y = {1:F2}", image.X, image.Y);
-                    componentItems[index].ViewType = typeof(ImageView);
+                    componentItems[index].ViewType = typeof(ImageViewModel);
                     }
                   }
                 }
@@ -256,7 +256,7 @@ namespace LytroCompatibleViewer
                 foreach (var index in package.GetComponentIndices(parallaxStack.BlockImages.Reference))
                   {
                   componentItems[index].FriendlyName = "Prerendered Parallax Block";
-                  componentItems[index].ViewType = typeof(ParallaxImageBlockView);
+                  componentItems[index].ViewType = typeof(ParallaxImageBlockViewModel);
                   }
                 }
               }
@@ -264,18 +264,18 @@ namespace LytroCompatibleViewer
             var depthMap = pictureMetadata.DepthMap;
             if (depthMap != null && componentItems[0].ViewType == null)
               {
-              componentItems[0].ViewType = typeof(DepthMapView);
+              componentItems[0].ViewType = typeof(DepthMapViewModel);
               componentItems[0].FriendlyName = "Depth Map Package";
 
               foreach (var index in package.GetComponentIndices(depthMap.DepthMapReference))
                 {
                 componentItems[index].FriendlyName = "Depth Lookup Table";
-                componentItems[index].ViewType = (depthMap.Width <= 50 && depthMap.Height <= 50) ? typeof(DepthLutCoarseView) : typeof(DepthLutFineView);
+                componentItems[index].ViewType = (depthMap.Width <= 50 && depthMap.Height <= 50) ? typeof(DepthLutCoarseViewModel) : typeof(DepthLutFineViewModel);
                 }
               foreach (var index in package.GetComponentIndices(depthMap.ConfidenceMapReference))
                 {
                 componentItems[index].FriendlyName = "Depth Confidence Table";
-                componentItems[index].ViewType = (depthMap.Width <= 50 && depthMap.Height <= 50) ? typeof(DepthLutCoarseView) : typeof(DepthLutFineView);
+                componentItems[index].ViewType = (depthMap.Width <= 50 && depthMap.Height <= 50) ? typeof(DepthLutCoarseViewModel) : typeof(DepthLutFineViewModel);
                 }
               }
 
@@ -340,8 +340,8 @@ namespace LytroCompatibleViewer
 
       var component = componentItem.Component;
       if (this.IsJson(component.Data)) return new TextView();
-      if (this.IsJfif(component.Data)) return new ImageView();
-      if (this.IsH264(component.Data)) return new ImageBlockView();
+      if (this.IsJfif(component.Data)) return new ImageViewModel();
+      if (this.IsH264(component.Data)) return new ImageBlockViewModel();
       return new UnknownView();
       }
 

@@ -10,7 +10,7 @@ using System;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using ELTADEX.DravaRel.Windows.Threading;
-using ELTADEX.DravaRel;
+using BrameTix.TheViewer;
 using System.Windows.Controls;
 using System.Windows.Documents;
 
@@ -42,6 +42,7 @@ namespace LytroCompatibleViewer
 
             InvalidateRegistration();
             InvalidateAssociation();
+            FeedbackFrom.Text = AppSettings.Default.FeedbackFrom;
 
             Uri codeBase = new Uri(typeof(App).Assembly.CodeBase);
             if (codeBase.IsFile)
@@ -59,6 +60,8 @@ namespace LytroCompatibleViewer
 
         protected override void OnClosed(EventArgs e)
         {
+            AppSettings.Default.FeedbackFrom = FeedbackFrom.Text;
+
             if (_versionClient != null)
                 _versionClient.CancelAsync();
 
@@ -418,7 +421,7 @@ namespace LytroCompatibleViewer
                 IntegrationLabel.Content = "Restart is pending.";
             }
 
-            if (App.CurrentZone != URLZONE.URLZONE_LOCAL_MACHINE)
+            if (App.CurrentZone != System.Security.SecurityZone.MyComputer)
             {
                 IntegrationButton.IsEnabled = false;
                 IntegrationLabel.Content = "Change security zone.";

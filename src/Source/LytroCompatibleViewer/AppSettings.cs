@@ -10,6 +10,7 @@ namespace BrameTix.TheViewer
     {
         const string RegistryBase = @"Software\BrameTix\The Viewer";
 
+        static readonly string Version = typeof(AppSettings).Assembly.GetName().Version.ToString();
         readonly string _key;
         static AppSettings _default = new AppSettings(RegistryBase);
         public static AppSettings Default { get { return _default; } }
@@ -32,5 +33,24 @@ namespace BrameTix.TheViewer
         public DateTime LastUpdateCheck { get { return new DateTime(Get<long>(name: "LastUpdateCheck")); } set { Set<long>(value.Ticks); } }
         public string FeedbackFrom { get { return Get(string.Empty); } set { Set(value); } }
         public Stretch ImageStretch { get { return (Stretch)Get((int)Stretch.Uniform); } set { Set((int)value); } }
+
+        // The key is shared by all versions: settings are pending until this version has upgraded them.
+        public bool SettingsUpdatePending { get { return Get(string.Empty, "SettingsVersion") != Version; } set { Set(value ? string.Empty : Version, "SettingsVersion"); } }
+
+        // Brings the values stored by an earlier version to this version's kinds, and stores the defaults of missing ones.
+        public void Upgrade()
+        {
+            AutoUpdateCheck = AutoUpdateCheck;
+            LastUpdateCheck = LastUpdateCheck;
+            FeedbackFrom = FeedbackFrom;
+            ImageStretch = ImageStretch;
+        }
+
+        // Every value is written when set: this flushes the key to disk.
+        public void Save()
+        {
+            using (var skey = Registry.CurrentUser.OpenSubKey(_key))
+                if (skey != null) skey.Flush();
+        }
     }
 }

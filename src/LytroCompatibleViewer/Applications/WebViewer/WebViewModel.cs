@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 using ELTADEX.DravaRel.Text.Json;
-using ELTADEX.Optics.LightField.Lytro;
 using ELTADEX.Optics.LightField.Lytro.IO;
 using ELTADEX.Optics.LightField.Lytro.Metadata;
 
