@@ -20,6 +20,7 @@ namespace BrameTix.TheViewer
 	using ELTADEX.Optics.LightField.Lytro.IO;
 	using ELTADEX.Optics.LightField.Lytro.Metadata;
 	using ELTADEX.Optics.LightField.Lytro.Metadata.Json;
+	using LytroCompatibleViewer;
 
 	using JsonMaster = ELTADEX.Optics.LightField.Lytro.Metadata.Json.Master;
 
@@ -162,6 +163,7 @@ namespace BrameTix.TheViewer
 			// bind to the guessed width and height
 			this.Columns = width;
 			this.Rows = height;
+			_data = new ObservableCollection<DepthLutEntry>(Enumerable.Range(0, this.Rows * this.Columns).Select(i => new DepthLutEntry(this)));
 
 			// finally, load the data...
 			this.RunAsyncCatched(new ParameterizedThreadStart(Initialize), component, null, null);
@@ -203,7 +205,7 @@ namespace BrameTix.TheViewer
 			this.Rows = table.Height;
 
 			// fail on representation mismatch
-			if (table.Representation != RefocusStackAcceleration.DepthRepresentation.Coarse)
+			if (table.Representation != RefocusStackLookupTableRepresentation.SingleFloatPerPixel)
 				throw new NotSupportedException("Unsupported representation of the lookup table.");
 
 			// create the entries of the lookup table

@@ -10,6 +10,7 @@ using System.Windows.Input;
 using Microsoft.Win32;
 using Cuni.Mff.Ksvi.Cgg.Helpers;
 using System.IO;
+using LytroCompatibleViewer;
 
 namespace BrameTix.TheViewer
 {

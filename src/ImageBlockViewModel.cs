@@ -9,12 +9,13 @@ using System.Windows.Media.Imaging;
 using ELTADEX.Optics.LightField.Lytro.IO;
 using ELTADEX.Optics.LightField.Lytro.Metadata;
 using ELTADEX.Optics.LightField.Lytro.Metadata.Json;
-using Win32.MediaFoundation;
+using static Win32.MediaFoundation;
 using System.Windows.Input;
 using System.Windows.Controls;
 using Microsoft.Win32;
 using Cuni.Mff.Ksvi.Cgg.Helpers;
 using System.IO;
+using LytroCompatibleViewer;
 
 namespace BrameTix.TheViewer
 {

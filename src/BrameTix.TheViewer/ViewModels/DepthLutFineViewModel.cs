@@ -15,6 +15,7 @@ using BitmapEncoder = System.Windows.Media.Imaging.BitmapEncoder;
 using Cuni.Mff.Ksvi.Cgg.Helpers;
 using ELTADEX.Optics.LightField.Lytro.IO;
 using ELTADEX.Optics.LightField.Lytro.Metadata;
+using LytroCompatibleViewer;
 
 namespace BrameTix.TheViewer
 {

@@ -2,6 +2,7 @@ using System.Diagnostics.Contracts;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using LytroCompatibleViewer;
 
 namespace BrameTix.TheViewer
 {

@@ -9,9 +9,7 @@ using ELTADEX.Optics.LightField.Lytro.IO;
 using System.Linq;
 using System.Windows.Input;
 using Microsoft.Win32;
-using ELTADEX.DravaRel;
 using ELTADEX.DravaRel.Text.Json;
-using ELTADEX.Optics.LightField.Lytro;
 using ELTADEX.DravaRel.Windows.Threading;
 
 
@@ -24,7 +22,7 @@ namespace LytroCompatibleViewer
         private bool _isUndoing;
 
         // other readonly members
-        private ViewProgress _progress;
+        protected ViewProgress _progress;
 
 		public abstract void Load(LightFieldComponent component, LightFieldPackage package);
         public ViewProgress Progress { get { return _progress; } }

@@ -4,9 +4,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using ELTADEX.Optics.LightField.Lytro;
 using ELTADEX.Optics.LightField.Lytro.IO;
 using ELTADEX.Optics.LightField.Lytro.Metadata;
+using LytroCompatibleViewer;
 
 namespace BrameTix.TheViewer
 {
@@ -288,7 +288,7 @@ namespace BrameTix.TheViewer
             if (stack != null)
             {
                 var table = stack.LookupTable;
-                if ((table != null) && (table.Representation == RefocusStackAcceleration.FileRepresentation.FilePath))
+                if ((table != null) && (table.Representation == RefocusStackLookupTableRepresentation.SingleFloatPerPixel))
                 {
                     var component = package.GetComponent(table.Reference).FirstOrDefault();
 
@@ -467,19 +467,19 @@ namespace BrameTix.TheViewer
 
         public override void OnCommandExecuted(Object sender, ExecutedRoutedEventArgs e)
         {
-            if (e.Command == WebViewModelCommands.ShowDefault)
+            if (e.Command == WebViewCommands.ShowDefault)
             {
                 CurrentLambda = DefaultLambda;
             }
-            else if (e.Command == WebViewModelCommands.ShowMinimum)
+            else if (e.Command == WebViewCommands.ShowMinimum)
             {
                 CurrentLambda = MinimumLambda;
             }
-            else if (e.Command == WebViewModelCommands.ShowMaximum)
+            else if (e.Command == WebViewCommands.ShowMaximum)
             {
                 CurrentLambda = MaximumLambda;
             }
-            else if (e.Command == WebViewModelCommands.SetDefault)
+            else if (e.Command == WebViewCommands.SetDefault)
             {
                 DefaultLambda = CurrentLambda;
             }
@@ -491,13 +491,13 @@ namespace BrameTix.TheViewer
 
         public override void OnCommandCanExecute(Object sender, CanExecuteRoutedEventArgs e)
         {
-            if (e.Command == WebViewModelCommands.SetDefault)
+            if (e.Command == WebViewCommands.SetDefault)
             {
                 e.CanExecute = CurrentLambda != DefaultLambda;
             }
-            else if ((e.Command == WebViewModelCommands.ShowDefault) ||
-                     (e.Command == WebViewModelCommands.ShowMaximum) ||
-                     (e.Command == WebViewModelCommands.ShowMinimum))
+            else if ((e.Command == WebViewCommands.ShowDefault) ||
+                     (e.Command == WebViewCommands.ShowMaximum) ||
+                     (e.Command == WebViewCommands.ShowMinimum))
             {
                 e.CanExecute = true;
             }

@@ -5,6 +5,7 @@ using System.Windows.Data;
 using ELTADEX.DravaRel.Text.Json;
 using ELTADEX.Optics.LightField.Lytro.IO;
 using ELTADEX.Optics.LightField.Lytro.Metadata;
+using LytroCompatibleViewer;
 
 namespace BrameTix.TheViewer
 {
@@ -153,6 +154,7 @@ namespace BrameTix.TheViewer
                 _pictureMetadata = pictureMetadata;
 
                 IsFavorite = pictureMetadata.IsStarred;
+                ClearUndoHints();
 
                 if (pictureMetadata.RefocusStack != null)
                 {
