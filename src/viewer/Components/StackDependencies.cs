@@ -5,13 +5,13 @@ using LytroCompatibleViewer;
 namespace BrameTix.TheViewer
 {
     /// <summary>
-    /// A dependency of a view on the lookup table described by the refocus stack of a package.
+    /// A dependency of a view on the refocus stack of a package.
     /// </summary>
-    public class LookupTableDependency : PackageDependency
+    public abstract class RefocusStackDependency : PackageDependency
     {
         private RefocusStackAcceleration _stack;
 
-        public LookupTableDependency(ComponentView owner, LightFieldPackage package)
+        protected RefocusStackDependency(ComponentView owner, LightFieldPackage package)
             : base(owner, package)
         {
             Refresh();
@@ -34,31 +34,24 @@ namespace BrameTix.TheViewer
     }
 
     /// <summary>
+    /// A dependency of a view on the lookup table described by the refocus stack of a package.
+    /// </summary>
+    public class LookupTableDependency : RefocusStackDependency
+    {
+        public LookupTableDependency(ComponentView owner, LightFieldPackage package)
+            : base(owner, package)
+        {
+        }
+    }
+
+    /// <summary>
     /// A dependency of a view on the images described by the refocus stack of a package.
     /// </summary>
-    public class StackedFocusImagesDependency : PackageDependency
+    public class StackedFocusImagesDependency : RefocusStackDependency
     {
-        private RefocusStackAcceleration _stack;
-
         public StackedFocusImagesDependency(ComponentView owner, LightFieldPackage package)
             : base(owner, package)
         {
-            Refresh();
-        }
-
-        /// <summary>
-        /// Gets the refocus stack as last read from the metadata (null when none).
-        /// </summary>
-        public RefocusStackAcceleration Stack
-        {
-            get { return _stack; }
-        }
-
-        // Inherited.
-        protected override void Refresh()
-        {
-            var picture = ReadPicture();
-            _stack = picture != null ? picture.RefocusStack : null;
         }
     }
 

@@ -51,16 +51,6 @@ namespace BrameTix.TheViewer
         }
         #endregion
 
-        #region ----- C / T O R -----
-        /// <summary>
-        /// Initializes static properties of <see cref="CrossEyeWebViewModel" />.
-        /// </summary>
-        static CrossEyeWebViewModel()
-        {
-            HasContentPropertyKey.OverrideMetadata(typeof(CrossEyeWebViewModel), new PropertyMetadata(false));
-        }
-        #endregion
-
         #region ----- M E T H O D S -----
         /// <summary>
         /// Loads the web cross eye panel with metadata from a given <see cref="LightFieldComponent" />

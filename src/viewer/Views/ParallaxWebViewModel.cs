@@ -206,16 +206,6 @@ namespace BrameTix.TheViewer
         }
         #endregion
 
-        #region ----- C / T O R -----
-        /// <summary>
-        /// Initializes static properties of <see cref="ParallaxWebViewModel" />.
-        /// </summary>
-        static ParallaxWebViewModel()
-        {
-            HasContentPropertyKey.OverrideMetadata(typeof(ParallaxWebViewModel), new PropertyMetadata(false));
-        }
-        #endregion
-
         #region ----- M E T H O D S -----
         /// <summary>
         /// Loads the web parallax panel with metadata from a given <see cref="LightFieldComponent" />

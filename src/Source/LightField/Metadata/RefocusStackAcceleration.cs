@@ -1,6 +1,4 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using ELTADEX.DravaRel.Text.Json;
 
 
@@ -11,51 +9,9 @@ namespace ELTADEX.Optics.LightField.Lytro.Metadata
     ///   the picture’s "accelerationArray": images focused at several depths (lambda), and a
     ///   lookup table of the depth at each place of the picture.
     /// </summary>
-    public class RefocusStackAcceleration
+    public class RefocusStackAcceleration : StackAcceleration<RefocusStackAcceleration.Image, RefocusStackAcceleration.BlockImage>
     {
-        /// <summary>
-        ///   The "accelerationArray" entry.
-        /// </summary>
-        private readonly JsonValue _json;
-
-
         #region Public properties
-
-        /// <summary>
-        ///   Gets the name of the software that made the stack.
-        /// </summary>
-        public string Generator
-        {
-            get
-            {
-                return _json.GetString("generator");
-            }
-        }
-
-
-        /// <summary>
-        ///   Gets the width in pixels at which the stack is shown.
-        /// </summary>
-        public int DisplayWidth
-        {
-            get
-            {
-                return _json.GetInt32("vendorContent", "displayParameters", "displayDimensions", "value", "width");
-            }
-        }
-
-
-        /// <summary>
-        ///   Gets the height in pixels at which the stack is shown.
-        /// </summary>
-        public int DisplayHeight
-        {
-            get
-            {
-                return _json.GetInt32("vendorContent", "displayParameters", "displayDimensions", "value", "height");
-            }
-        }
-
 
         /// <summary>
         ///   Gets or sets the depth (lambda) at which the picture is shown first.
@@ -73,56 +29,6 @@ namespace ELTADEX.Optics.LightField.Lytro.Metadata
                     _json["vendorContent"] = JsonValue.CreateObject();
                 }
                 _json["vendorContent"]["defaultLambda"] = JsonValue.FromNumber(value);
-            }
-        }
-
-
-        /// <summary>
-        ///   Gets whether the stack is made of single images, the "imageArray".
-        /// </summary>
-        public bool HasImages
-        {
-            get
-            {
-                return Images != null;
-            }
-        }
-
-
-        /// <summary>
-        ///   Gets the single images of the stack, or <c>null</c> when it has none.
-        /// </summary>
-        public ImageCollection Images
-        {
-            get
-            {
-                JsonValue images = _json.Select("vendorContent", "imageArray");
-                return images != null && images.Type == JsonTokenType.BeginArray ? new ImageCollection(images) : null;
-            }
-        }
-
-
-        /// <summary>
-        ///   Gets whether the stack is made of a block of images, the "blockOfImages".
-        /// </summary>
-        public bool HasBlockImages
-        {
-            get
-            {
-                return BlockImages != null;
-            }
-        }
-
-
-        /// <summary>
-        ///   Gets the block of images of the stack, or <c>null</c> when it has none.
-        /// </summary>
-        public BlockImageCollection BlockImages
-        {
-            get
-            {
-                JsonValue block = _json.Select("vendorContent", "blockOfImages");
-                return block != null && block.Type == JsonTokenType.BeginObject ? new BlockImageCollection(block) : null;
             }
         }
 
@@ -149,80 +55,8 @@ namespace ELTADEX.Optics.LightField.Lytro.Metadata
         ///   The "accelerationArray" entry.
         /// </param>
         internal RefocusStackAcceleration(JsonValue json)
+            : base(json, item => new Image(item), item => new BlockImage(item))
         {
-            _json = json;
-        }
-
-
-        /// <summary>
-        ///   The single images of a refocus stack.
-        /// </summary>
-        public class ImageCollection : IEnumerable<Image>
-        {
-            /// <summary>
-            ///   The "imageArray".
-            /// </summary>
-            private readonly JsonValue _json;
-
-
-            /// <summary>
-            ///   Gets the number of images.
-            /// </summary>
-            public int Count
-            {
-                get
-                {
-                    return _json.Count;
-                }
-            }
-
-
-            /// <summary>
-            ///   Gets the image at the specified index.
-            /// </summary>
-            /// <param name="index">
-            ///   The index of the image.
-            /// </param>
-            public Image this[int index]
-            {
-                get
-                {
-                    return new Image(_json[index]);
-                }
-            }
-
-
-            /// <summary>
-            ///   Returns an enumerator of the images.
-            /// </summary>
-            public IEnumerator<Image> GetEnumerator()
-            {
-                for (int i = 0; i < Count; i++)
-                {
-                    yield return this[i];
-                }
-            }
-
-
-            /// <summary>
-            ///   Returns an enumerator of the images.
-            /// </summary>
-            IEnumerator IEnumerable.GetEnumerator()
-            {
-                return GetEnumerator();
-            }
-
-
-            /// <summary>
-            ///   Initializes a new <see cref="ImageCollection"/> instance.
-            /// </summary>
-            /// <param name="json">
-            ///   The "imageArray".
-            /// </param>
-            internal ImageCollection(JsonValue json)
-            {
-                _json = json;
-            }
         }
 
 
@@ -292,92 +126,6 @@ namespace ELTADEX.Optics.LightField.Lytro.Metadata
             ///   The "imageArray" item.
             /// </param>
             internal Image(JsonValue json)
-            {
-                _json = json;
-            }
-        }
-
-
-        /// <summary>
-        ///   The block of images of a refocus stack: one H.264 component holding the images
-        ///   in the order of their metadata.
-        /// </summary>
-        public class BlockImageCollection : IEnumerable<BlockImage>
-        {
-            /// <summary>
-            ///   The "blockOfImages" object.
-            /// </summary>
-            private readonly JsonValue _json;
-
-
-            /// <summary>
-            ///   Gets the reference of the block’s component.
-            /// </summary>
-            public string Reference
-            {
-                get
-                {
-                    return _json.GetString("blockOfImagesRef");
-                }
-            }
-
-
-            /// <summary>
-            ///   Gets the number of images.
-            /// </summary>
-            public int Count
-            {
-                get
-                {
-                    JsonValue metadata = _json["metadataArray"];
-                    return metadata != null ? metadata.Count : 0;
-                }
-            }
-
-
-            /// <summary>
-            ///   Gets the metadata of the image at the specified index.
-            /// </summary>
-            /// <param name="index">
-            ///   The index of the image in the block.
-            /// </param>
-            public BlockImage this[int index]
-            {
-                get
-                {
-                    return new BlockImage(_json["metadataArray"][index]);
-                }
-            }
-
-
-            /// <summary>
-            ///   Returns an enumerator of the images’ metadata.
-            /// </summary>
-            public IEnumerator<BlockImage> GetEnumerator()
-            {
-                for (int i = 0; i < Count; i++)
-                {
-                    yield return this[i];
-                }
-            }
-
-
-            /// <summary>
-            ///   Returns an enumerator of the images’ metadata.
-            /// </summary>
-            IEnumerator IEnumerable.GetEnumerator()
-            {
-                return GetEnumerator();
-            }
-
-
-            /// <summary>
-            ///   Initializes a new <see cref="BlockImageCollection"/> instance.
-            /// </summary>
-            /// <param name="json">
-            ///   The "blockOfImages" object.
-            /// </param>
-            internal BlockImageCollection(JsonValue json)
             {
                 _json = json;
             }
