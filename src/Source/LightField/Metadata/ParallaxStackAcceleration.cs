@@ -26,14 +26,8 @@ namespace ELTADEX.Optics.LightField.Lytro.Metadata
         /// <summary>
         ///   A single image of a parallax stack, a JPEG component.
         /// </summary>
-        public class Image
+        public class Image : BlockImage
         {
-            /// <summary>
-            ///   The "imageArray" item.
-            /// </summary>
-            private readonly JsonValue _json;
-
-
             /// <summary>
             ///   Gets the reference of the image’s component.
             /// </summary>
@@ -47,38 +41,14 @@ namespace ELTADEX.Optics.LightField.Lytro.Metadata
 
 
             /// <summary>
-            ///   Gets the horizontal position of the viewpoint.
-            /// </summary>
-            public double X
-            {
-                get
-                {
-                    return _json.GetDouble("coord", "x");
-                }
-            }
-
-
-            /// <summary>
-            ///   Gets the vertical position of the viewpoint.
-            /// </summary>
-            public double Y
-            {
-                get
-                {
-                    return _json.GetDouble("coord", "y");
-                }
-            }
-
-
-            /// <summary>
             ///   Initializes a new <see cref="Image"/> instance.
             /// </summary>
             /// <param name="json">
             ///   The "imageArray" item.
             /// </param>
             internal Image(JsonValue json)
+                : base(json)
             {
-                _json = json;
             }
         }
 
@@ -89,9 +59,9 @@ namespace ELTADEX.Optics.LightField.Lytro.Metadata
         public class BlockImage
         {
             /// <summary>
-            ///   The "metadataArray" item.
+            ///   The "metadataArray" item, or the "imageArray" item of an <see cref="Image"/>.
             /// </summary>
-            private readonly JsonValue _json;
+            private protected readonly JsonValue _json;
 
 
             /// <summary>

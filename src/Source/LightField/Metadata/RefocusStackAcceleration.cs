@@ -63,14 +63,8 @@ namespace ELTADEX.Optics.LightField.Lytro.Metadata
         /// <summary>
         ///   A single image of a refocus stack, a JPEG component.
         /// </summary>
-        public class Image
+        public class Image : BlockImage
         {
-            /// <summary>
-            ///   The "imageArray" item.
-            /// </summary>
-            private readonly JsonValue _json;
-
-
             /// <summary>
             ///   Gets the reference of the image’s component.
             /// </summary>
@@ -79,18 +73,6 @@ namespace ELTADEX.Optics.LightField.Lytro.Metadata
                 get
                 {
                     return _json.GetString("imageRef");
-                }
-            }
-
-
-            /// <summary>
-            ///   Gets the depth at which the image is focused.
-            /// </summary>
-            public double Lambda
-            {
-                get
-                {
-                    return _json.GetDouble("lambda");
                 }
             }
 
@@ -126,8 +108,8 @@ namespace ELTADEX.Optics.LightField.Lytro.Metadata
             ///   The "imageArray" item.
             /// </param>
             internal Image(JsonValue json)
+                : base(json)
             {
-                _json = json;
             }
         }
 
@@ -138,9 +120,9 @@ namespace ELTADEX.Optics.LightField.Lytro.Metadata
         public class BlockImage
         {
             /// <summary>
-            ///   The "metadataArray" item.
+            ///   The "metadataArray" item, or the "imageArray" item of an <see cref="Image"/>.
             /// </summary>
-            private readonly JsonValue _json;
+            private protected readonly JsonValue _json;
 
 
             /// <summary>
