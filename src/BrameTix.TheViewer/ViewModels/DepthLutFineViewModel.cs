@@ -632,9 +632,12 @@ namespace BrameTix.TheViewer
             var memoryStream = new MemoryStream(_depthValues.Length * 4);
             using (var writer = new BinaryWriter(memoryStream))
             {
-                foreach (var val in _depthValues)
+                for (int y = 0; y <= _depthValues.GetUpperBound(1); y++)
                 {
-                    writer.Write(val);
+                    for (int x = 0; x <= _depthValues.GetUpperBound(0); x++)
+                    {
+                        writer.Write(_depthValues[x, y]);
+                    }
                 }
             }
 
