@@ -158,7 +158,7 @@ namespace LytroCompatibleViewer {
 				try {
 					File.Delete(oldExeName);
 					break;
-				} catch (IOException) {
+				} catch (Exception x) when (x is IOException || x is UnauthorizedAccessException) {
 					if (attempts++ < UpdateAttempts) {
 						Thread.Sleep(timeout);
 						timeout *= 2;
