@@ -24,7 +24,7 @@ namespace LytroCompatibleViewer
         private const string DownloadPageUrl = "http://lytro.example/TheViewer.aspx";
         private const string FeedbackPageUrl = "http://optics.example/Lytro/Feedback.ashx";
         private const string VersionCheckUrl = "http://optics.example/Lytro/TheViewer.aspx/viewerversion";
-        private const string UpdateUrl = "http://optics.example/Lytro/TheViewer.aspx/download";
+        private const string UpdateUrl = "https://optics.example/Lytro/TheViewer.aspx/download";
 
         private string _thisPath;
 
