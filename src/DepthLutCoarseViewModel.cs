@@ -236,8 +236,8 @@ namespace BrameTix.TheViewer
 			if (package != null && stack != null)
 			{
 				LoadRefocusImages(package, stack);
-				if (_tableDependency != null) _tableDependency = this.AddDependency(new LookupTableDependency(this, package));
-				if (_stackDependency != null) _stackDependency = this.AddDependency(new StackedFocusImagesDependency(this, package));
+				if (_tableDependency != null) this.AddDependency(_tableDependency);
+				if (_stackDependency == null) _stackDependency = this.AddDependency(new StackedFocusImagesDependency(this, package));
 			}
 
 			// invalidate the data to reflect the changes

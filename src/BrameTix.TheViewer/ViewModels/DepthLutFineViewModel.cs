@@ -356,8 +356,8 @@ namespace BrameTix.TheViewer
             {
                 LoadRefocusImages(package, stack);
 
-                if (_tableDependency != null) _tableDependency = AddDependency(new LookupTableDependency(this, package));
-                if (_stackDependency != null) _stackDependency = AddDependency(new StackedFocusImagesDependency(this, package));
+                if (_tableDependency != null) AddDependency(_tableDependency);
+                if (_stackDependency == null) _stackDependency = AddDependency(new StackedFocusImagesDependency(this, package));
             }
 
             Progress.StartWork("Updating...", 0);
