@@ -222,7 +222,7 @@ namespace BrameTix.TheViewer
 			var stack = base.Arg<RefocusStackAcceleration>(args, 2);
 
 			// register the component dependency if not registered already...
-			if (_dataDependency != null && !object.ReferenceEquals(_dataDependency.Component, component))
+			if (component != null && _dataDependency != null && !object.ReferenceEquals(_dataDependency.Component, component))
 			{
 				_dataDependency = this.RemoveDependency(_dataDependency);
 			}

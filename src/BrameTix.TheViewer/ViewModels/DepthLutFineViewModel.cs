@@ -343,7 +343,7 @@ namespace BrameTix.TheViewer
             var package = Arg<LightFieldPackage>(args, 1);
             var stack = Arg<RefocusStackAcceleration>(args, 2);
 
-            if (_dataDependency != null && _dataDependency.Component != lutComponent) _dataDependency = RemoveDependency(_dataDependency);
+            if (lutComponent != null && _dataDependency != null && _dataDependency.Component != lutComponent) _dataDependency = RemoveDependency(_dataDependency);
 
             if (lutComponent != null)
             {
