@@ -598,7 +598,7 @@ namespace BrameTix.TheViewer
                 RunOnUI(() =>
                 {
                     var decoder = BitmapDecoder.Create(new MemoryStream(iDependency.Component.Data), BitmapCreateOptions.DelayCreation, BitmapCacheOption.Default);
-                    _images[iDependency.Lambda] = decoder.Frames.FirstOrDefault();
+                    _images[iDependency.Lambda] = new FormatConvertedBitmap(decoder.Frames.FirstOrDefault(), PixelFormats.Pbgra32, null, 0);
                     _images[iDependency.Lambda].Freeze();
 
                     // recompute the images
