@@ -347,7 +347,7 @@ namespace BrameTix.TheViewer
 			{
 				for (; reader.Position <= reader.Length - 4; )
 				{
-					if (this.Progress.SetProgress(reader.Position)) temporary.Add(reader.ReadSingle());
+					if (this.Progress.SetProgress(reader.Position)) temporary.Add(reader.ReadSingle()); else break;
 				}
 			}
 
