@@ -608,8 +608,8 @@ namespace BrameTix.TheViewer
 				view._wasChanged = true;
 				view.SaveUndoHint(Tuple.Create(entry, (float)e.OldValue));
 
-				if ((float)e.OldValue == view.MaximumDepth) view.InvalidateMaximum((float)e.NewValue);
-				if ((float)e.OldValue == view.MinimumDepth) view.InvalidateMinimum((float)e.NewValue);
+				if ((float)e.OldValue == view.MaximumDepth || (float)e.NewValue > view.MaximumDepth) view.InvalidateMaximum((float)e.NewValue);
+				if ((float)e.OldValue == view.MinimumDepth || (float)e.NewValue < view.MinimumDepth) view.InvalidateMinimum((float)e.NewValue);
 
 				view.InvalidateBrushes(view._data.IndexOf(entry));
 			}
