@@ -156,6 +156,7 @@ namespace BrameTix.TheViewer
         public override void OnDependencyInvalidated(ComponentDependency dependency)
         {
             ClearDependencies();
+            _frames.Clear();
             Load(dependency.Component, null);
         }
 
