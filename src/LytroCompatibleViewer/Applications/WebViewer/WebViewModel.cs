@@ -198,17 +198,20 @@ namespace BrameTix.TheViewer
         /// <param name="package">the <see cref="LightFieldPackage" /> to do work with</param>
         public override void Save(LightFieldComponent component, LightFieldPackage package)
         {
-            if (package != null)
+            if ((package != null) && (_pictureMetadata != null))
             {
-                if ((_pictureMetadata.RefocusStack.DefaultLambda != _refocusView.DefaultLambda) ||
+                if (((_pictureMetadata.RefocusStack != null) && (_pictureMetadata.RefocusStack.DefaultLambda != _refocusView.DefaultLambda)) ||
                     (_pictureMetadata.IsStarred != IsFavorite))
                 {
                     Progress.StartWork("Saving...", 0);
 
                     _pictureMetadata.IsStarred =
                         IsFavorite;
-                    _pictureMetadata.RefocusStack.DefaultLambda =
-                        _refocusView.DefaultLambda;
+                    if (_pictureMetadata.RefocusStack != null)
+                    {
+                        _pictureMetadata.RefocusStack.DefaultLambda =
+                            _refocusView.DefaultLambda;
+                    }
 
                     var metadataComponent =
                         package.GetMetadata().FirstOrDefault();
