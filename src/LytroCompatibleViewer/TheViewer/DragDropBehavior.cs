@@ -413,7 +413,7 @@ namespace BrameTix.TheViewer
                     {
                         updatedInsertionIndex = ~updatedInsertionIndex;
                     }
-                    _Session.TargetInsertionIndex = updatedInsertionIndex;
+                    _Session.TargetInsertionIndex -= updatedInsertionIndex;
                 }
 
                 // Inserting new items into the ItemsControl data
