@@ -196,31 +196,31 @@ namespace Win32
             /// <summary>
             /// Attribute value is a <see cref="uint"/>.
             /// </summary>
-            UInt32 = 0,
+            UInt32 = 19,
             /// <summary>
             /// Attribute value is a <see cref="ulong"/>.
             /// </summary>
-            UInt64 = 1,
+            UInt64 = 21,
             /// <summary>
             /// Attribute is a <see cref="double"/>.
             /// </summary>
-            Double = 2,
+            Double = 5,
             /// <summary>
             /// Attribute is a <see cref="Guid"/>.
             /// </summary>
-            Guid = 3,
+            Guid = 72,
             /// <summary>
             /// Attribute is a string.
             /// </summary>
-            String = 4,
+            String = 31,
             /// <summary>
             /// Attribute is a byte array.
             /// </summary>
-            Blob = 5,
+            Blob = 0x1011,
             /// <summary>
             /// Attribute is an <see cref="IUnknown"/> object.
             /// </summary>
-            IUnknown = 6
+            IUnknown = 13
         }
 
         /// <summary>
