@@ -331,9 +331,16 @@ namespace BrameTix.TheViewer
                         BitmapEncoder encoder = ImageFileDialogs.GetEncoder(fileName);
                         encoder.Frames.Add(BitmapFrame.Create(CombinedImage));
                         Progress.StartWork("Saving...", 0);
-                        using (FileStream fs = File.Create(fileName))
+                        try
                         {
-                            encoder.Save(fs);
+                            using (FileStream fs = File.Create(fileName))
+                            {
+                                encoder.Save(fs);
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            MessageBox.Show(ex.Message, "LYTRO™ Compatible Viewer", MessageBoxButton.OK, MessageBoxImage.Error);
                         }
                         Progress.Done();
                     }

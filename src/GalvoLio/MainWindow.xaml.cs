@@ -508,7 +508,14 @@ namespace LytroCompatibleViewer
       if (ofd.ShowDialog(this) == true)
         {
         this.PushStatus("Exporting...", true);
-        File.WriteAllBytes(ofd.FileName, item.Component.Data);
+        try
+          {
+          File.WriteAllBytes(ofd.FileName, item.Component.Data);
+          }
+        catch (Exception x)
+          {
+          MessageBox.Show(this, x.Message, "LYTRO™ Compatible Viewer", MessageBoxButton.OK, MessageBoxImage.Hand);
+          }
         this.PopStatus();
         }
       }

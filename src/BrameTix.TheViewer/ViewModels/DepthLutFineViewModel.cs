@@ -549,9 +549,16 @@ namespace BrameTix.TheViewer
 
                     Progress.StartWork("Saving...", 0);
 
-                    using (var stream = File.Create(fileName))
+                    try
                     {
-                        encoder.Save(stream);
+                        using (var stream = File.Create(fileName))
+                        {
+                            encoder.Save(stream);
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show(ex.Message, "LYTRO™ Compatible Viewer", MessageBoxButton.OK, MessageBoxImage.Error);
                     }
 
                     Progress.Done();
