@@ -282,6 +282,22 @@ namespace BrameTix.TheViewer
                     CurrentShiftImage = GetNearestShiftImage(CurrentX, CurrentY);
                 });
             }
+            else
+            {
+                RunOnUI(() =>
+                {
+                    _shiftImages = null;
+
+                    ClearValue(MinimumXKey);
+                    ClearValue(MaximumXKey);
+                    ClearValue(MinimumYKey);
+                    ClearValue(MaximumYKey);
+
+                    ClearValue(LeftMostShiftImageKey);
+                    ClearValue(RightMostShiftImageKey);
+                    ClearValue(CurrentShiftImageKey);
+                });
+            }
 
             Progress.Done();
         }
