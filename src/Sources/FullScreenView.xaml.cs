@@ -9,11 +9,11 @@ namespace BrameTix.TheViewer
         #region Private data
 
         private Boolean _isDialog;  // Whether we are using ShowDialog or plain Show.
-        private Boolean _closign;   // Dialog re-entrancy guard.
+        private Boolean _closing;   // Dialog re-entrancy guard.
 
         #endregion
 
-        #region Construciton
+        #region Construction
 
         public FullScreenView()
             => InitializeComponent();
@@ -32,8 +32,8 @@ namespace BrameTix.TheViewer
         /// <summary>Common event handler to destroy ourself.</summary>
         private void Close(Object sender, EventArgs e)
         {
-            if (_closign) return;
-            _closign = true;
+            if (_closing) return;
+            _closing = true;
             if (_isDialog) DialogResult = false;
             else Close();
         }
