@@ -103,7 +103,7 @@ namespace BrameTix.TheViewer
 
         private LightFieldPackage _package = null;
 
-        private PictureMetadata _pictureMetdata = null;
+        private PictureMetadata _pictureMetadata = null;
         #endregion
 
         #region ----- P R O P E R T I E S -----
@@ -232,10 +232,10 @@ namespace BrameTix.TheViewer
                 throw new ArgumentNullException("package");
             }
 
-            if ((_package != package) || (_pictureMetdata != pictureMetadata))
+            if ((_package != package) || (_pictureMetadata != pictureMetadata))
             {
                 _package = package;
-                _pictureMetdata = pictureMetadata;
+                _pictureMetadata = pictureMetadata;
 
                 RunAsyncCatched(Initialize,
                     package,
