@@ -197,7 +197,7 @@ namespace LytroCompatibleViewer
                             else
                             {
                                 // canceled everything
-                                CleanUpDownlaod();
+                                CleanUpDownload();
                                 goto Exit;
                             }
                         }
@@ -208,7 +208,7 @@ namespace LytroCompatibleViewer
                     catch (Exception exx)
                     {
                         ex = exx;
-                        CleanUpDownlaod();
+                        CleanUpDownload();
                     }
                 }
 
@@ -227,7 +227,7 @@ namespace LytroCompatibleViewer
             LatestVersion.Inlines.Add(link);
         }
 
-        private void CleanUpDownlaod()
+        private void CleanUpDownload()
         {
             try
             {
