@@ -203,9 +203,9 @@ namespace BrameTix.TheViewer
                     {
                         for (int j = 0; j < width; j++)
                         {
-                            int xx = (columns * j) / width;
-                            int yy = (rows * i) / height;
-                            var nearest = _images.GetNearestValue(_depthValues[xx, yy]);
+                            int column = (columns * j) / width;
+                            int row = (rows * i) / height;
+                            var nearest = _images.GetNearestValue(_depthValues[column, row]);
                             nearest.CopyPixels(new Int32Rect(j, i, 1, 1), imageBitmapData, stride, i * width + j);
                         }
                     }
@@ -493,16 +493,16 @@ namespace BrameTix.TheViewer
 
         private bool GuessWidthAndHeight(LightFieldComponent component, out int width, out int height)
         {
-            int metadataKnown = component.Length / 4;
+            int length = component.Length / 4;
 
-            int guessedSquareSide = (int)Math.Sqrt(metadataKnown);
-            if (guessedSquareSide * guessedSquareSide == metadataKnown)
+            int guessedSquareSide = (int)Math.Sqrt(length);
+            if (guessedSquareSide * guessedSquareSide == length)
             {
                 width = height = guessedSquareSide;
                 return true;
             }
 
-            width = metadataKnown;
+            width = length;
             height = 1;
             return false;
         }
@@ -536,11 +536,11 @@ namespace BrameTix.TheViewer
             if (e.Command == DepthLutFineViewModelCommands.ExportDepth || e.Command == DepthLutFineViewModelCommands.ExportImage)
             {
                 BitmapSource source = e.Command == DepthLutFineViewModelCommands.ExportDepth ? DepthBitmap : ImageBitmap;
-                int extensionId = e.Command == DepthLutFineViewModelCommands.ExportDepth ? 4 : 3;
+                int filterIndex = e.Command == DepthLutFineViewModelCommands.ExportDepth ? 4 : 3;
 
                 if (source == null) return;
 
-                var fileName = ImageFileDialogs.GetSaveFileName(extensionId);
+                var fileName = ImageFileDialogs.GetSaveFileName(filterIndex);
 
                 if (fileName != null)
                 {
