@@ -501,16 +501,16 @@ namespace LytroCompatibleViewer
       ComponentItem item = this.ComponentList.SelectedItem as ComponentItem;
       if (item == null) return;
 
-      var ofd = new SaveFileDialog { };
-      ofd.FileName = System.IO.Path.GetFileName(item.FriendlyName) + this.GuessExtension(null, item);
-      ofd.Filter = "All files|*.*";
+      var sfd = new SaveFileDialog { };
+      sfd.FileName = System.IO.Path.GetFileName(item.FriendlyName) + this.GuessExtension(null, item);
+      sfd.Filter = "All files|*.*";
 
-      if (ofd.ShowDialog(this) == true)
+      if (sfd.ShowDialog(this) == true)
         {
         this.PushStatus("Exporting...", true);
         try
           {
-          File.WriteAllBytes(ofd.FileName, item.Component.Data);
+          File.WriteAllBytes(sfd.FileName, item.Component.Data);
           }
         catch (Exception x)
           {
