@@ -151,12 +151,12 @@ namespace LytroCompatibleViewer {
 			if (source == null) {
 				return;
 			}
-			var oldExeName = (string)source;
+			var updaterPath = (string)source;
 			var attempts = 0;
 			var timeout = UpdateAttemptTimeout;
 			while (true) {
 				try {
-					File.Delete(oldExeName);
+					File.Delete(updaterPath);
 					break;
 				} catch (Exception x) when (x is IOException || x is UnauthorizedAccessException) {
 					if (attempts++ < UpdateAttempts) {
