@@ -12,7 +12,7 @@ namespace BrameTix.TheViewer
         private bool _starred;
         private double? _defaultLambda;
 
-        private bool? _isStarred;
+        private bool? _changedStarred;
         private double? _changedDefaultLambda;
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace BrameTix.TheViewer
         /// </summary>
         public bool? IsStarred
         {
-            get { return _isStarred; }
+            get { return _changedStarred; }
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace BrameTix.TheViewer
         // Inherited.
         protected override void Refresh()
         {
-            _isStarred = null;
+            _changedStarred = null;
             _changedDefaultLambda = null;
 
             var picture = ReadPicture();
@@ -62,7 +62,7 @@ namespace BrameTix.TheViewer
             var starred = picture.IsStarred;
             if (starred != _starred)
             {
-                _isStarred = starred;
+                _changedStarred = starred;
                 _starred = starred;
             }
 
