@@ -363,13 +363,13 @@ namespace BrameTix.TheViewer
                     if (imageComponent != null)
                     {
                         AddDependency<StackedFocusImageDependency>(
-                            new StackedFocusImageDependency(this, imageComponent, (double)image.Lambda));
+                            new StackedFocusImageDependency(this, imageComponent, image.Lambda));
                         RunOnUI(() =>
                         {
                             var decoder = BitmapDecoder.Create(
                                 new MemoryStream(imageComponent.Data), BitmapCreateOptions.DelayCreation, BitmapCacheOption.Default);
 
-                            _lambdaImages[image.Lambda] = (BitmapSource)(decoder.Frames.FirstOrDefault());
+                            _lambdaImages[image.Lambda] = decoder.Frames.FirstOrDefault();
                             _lambdaImages[image.Lambda].Freeze();
                         });
                     }
@@ -542,7 +542,7 @@ namespace BrameTix.TheViewer
                     var decoder = BitmapDecoder.Create(
                         new MemoryStream(fiDependency.Component.Data), BitmapCreateOptions.DelayCreation, BitmapCacheOption.Default);
 
-                    _lambdaImages[fiDependency.Lambda] = (BitmapSource)(decoder.Frames.FirstOrDefault());
+                    _lambdaImages[fiDependency.Lambda] = decoder.Frames.FirstOrDefault();
                     _lambdaImages[fiDependency.Lambda].Freeze();
                 });
             }
