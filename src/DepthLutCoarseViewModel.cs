@@ -280,7 +280,6 @@ namespace BrameTix.TheViewer
 			{
 				if (this.Progress.SetProgress(i + 1))
 				{
-					Action updateActionDescriptor = null;
 					{
 						var imageDescriptor = images[i];
 						var imageComponent = package.GetComponent(imageDescriptor.Reference).FirstOrDefault();
@@ -288,13 +287,12 @@ namespace BrameTix.TheViewer
 						if (imageComponent != null)
 						{
 							AddDependency(new StackedFocusImageDependency(this, imageComponent, imageDescriptor.Lambda));
-							if (updateActionDescriptor == null) updateActionDescriptor = new Action(() =>
+							RunOnUI(() =>
 							{
 								var decoder = BitmapDecoder.Create(new MemoryStream(imageComponent.Data), BitmapCreateOptions.DelayCreation, BitmapCacheOption.Default);
-								_images[imageDescriptor.Lambda] = (BitmapSource)decoder.Frames.FirstOrDefault();
+								_images[imageDescriptor.Lambda] = decoder.Frames.FirstOrDefault();
 								_images[imageDescriptor.Lambda].Freeze();
 							});
-							RunOnUI(updateActionDescriptor);
 						}
 					}
 				}
@@ -494,7 +492,7 @@ namespace BrameTix.TheViewer
 				RunOnUI(() =>
 				{
 					var decoder = BitmapDecoder.Create(new MemoryStream(iDependency.Component.Data), BitmapCreateOptions.DelayCreation, BitmapCacheOption.Default);
-					_images[iDependency.Lambda] = (BitmapSource)decoder.Frames.FirstOrDefault();
+					_images[iDependency.Lambda] = decoder.Frames.FirstOrDefault();
 					_images[iDependency.Lambda].Freeze();
 					InvalidateBrushes();
 				});
