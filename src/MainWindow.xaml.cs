@@ -50,7 +50,7 @@ namespace LytroCompatibleViewer
                                             0x00, 0x00, 0x01, 0x00, 0x01, 0x00, 0x01, 0x00,
                                             0x18, 0x00, 0xff, 0xff, 0xff, 0x00 };
 
-        var n = BitmapFrame.Create(new MemoryStream(bitmap_image_mem));
+        BitmapFrame.Create(new MemoryStream(bitmap_image_mem));
         this.Load(App.Current.StartupArguments[0]);
         }
 

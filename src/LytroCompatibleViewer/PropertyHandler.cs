@@ -122,7 +122,6 @@ namespace BrameTix.TheViewer
                 {
                     frameFile = picMetadata.Frame.MetadataReference;
                     privFile = picMetadata.Frame.PrivateMetadataReference;
-                    var imgFile = picMetadata.Frame.ImageReference;
                 }
 
                 if (picMetadata.RefocusStack != null)
@@ -130,8 +129,7 @@ namespace BrameTix.TheViewer
                     _properties[SystemProperties.System.SoftwareUsed] = picMetadata.RefocusStack.Generator;
                     _properties[SystemProperties.System.Image.HorizontalSize] = (uint)picMetadata.RefocusStack.DisplayWidth;
                     _properties[SystemProperties.System.Image.VerticalSize] = (uint)picMetadata.RefocusStack.DisplayHeight;
-                    var dim = picMetadata.RefocusStack.DisplayWidth + "×" + picMetadata.RefocusStack.DisplayHeight;
-                    _properties[SystemProperties.System.Image.Dimensions] = dim;
+                    _properties[SystemProperties.System.Image.Dimensions] = picMetadata.RefocusStack.DisplayWidth + "×" + picMetadata.RefocusStack.DisplayHeight;
                 }
             }
 
