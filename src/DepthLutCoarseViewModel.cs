@@ -280,20 +280,18 @@ namespace BrameTix.TheViewer
 			{
 				if (this.Progress.SetProgress(i + 1))
 				{
-					{
-						var imageDescriptor = images[i];
-						var imageComponent = package.GetComponent(imageDescriptor.Reference).FirstOrDefault();
+					var imageDescriptor = images[i];
+					var imageComponent = package.GetComponent(imageDescriptor.Reference).FirstOrDefault();
 
-						if (imageComponent != null)
+					if (imageComponent != null)
+					{
+						AddDependency(new StackedFocusImageDependency(this, imageComponent, imageDescriptor.Lambda));
+						RunOnUI(() =>
 						{
-							AddDependency(new StackedFocusImageDependency(this, imageComponent, imageDescriptor.Lambda));
-							RunOnUI(() =>
-							{
-								var decoder = BitmapDecoder.Create(new MemoryStream(imageComponent.Data), BitmapCreateOptions.DelayCreation, BitmapCacheOption.Default);
-								_images[imageDescriptor.Lambda] = decoder.Frames.FirstOrDefault();
-								_images[imageDescriptor.Lambda].Freeze();
-							});
-						}
+							var decoder = BitmapDecoder.Create(new MemoryStream(imageComponent.Data), BitmapCreateOptions.DelayCreation, BitmapCacheOption.Default);
+							_images[imageDescriptor.Lambda] = decoder.Frames.FirstOrDefault();
+							_images[imageDescriptor.Lambda].Freeze();
+						});
 					}
 				}
 			}

@@ -237,7 +237,7 @@ namespace BrameTix.TheViewer
                 RunAsyncCatched(Initialize,
                     package,
                     pictureMetadata.RefocusStack,
-                    (pictureMetadata.RefocusStack != null ? (double?)pictureMetadata.RefocusStack.DefaultLambda : null));
+                    pictureMetadata.RefocusStack != null ? (double?)pictureMetadata.RefocusStack.DefaultLambda : null);
             }
         }
 
