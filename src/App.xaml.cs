@@ -116,7 +116,7 @@ namespace LytroCompatibleViewer {
 				try {
 					File.Copy(uri.LocalPath, destination, true);
 					break;
-				} catch (IOException) {
+				} catch (Exception x) when (x is IOException || x is UnauthorizedAccessException) {
 					if (attempts++ < UpdateAttempts) {
 						Thread.Sleep(timeout);
 						timeout *= 2;
