@@ -233,6 +233,7 @@ namespace BrameTix.TheViewer
                 height = _metadata.Height;
                 minLambda = (float)_metadata.MinimumLambda;
                 maxLambda = (float)_metadata.MaximumLambda;
+                return true;
             }
 
             width = int.MaxValue;
