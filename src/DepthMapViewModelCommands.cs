@@ -9,7 +9,7 @@ namespace BrameTix.TheViewer
     {
         #region Fields & properties
 
-        private static RoutedUICommand _exportCombined = new RoutedUICommand("ExportCombined", "ExportCombined", typeof(DepthLutFineViewModelCommands));
+        private static RoutedUICommand _exportCombined = new RoutedUICommand("ExportCombined", "ExportCombined", typeof(DepthMapViewModelCommands));
 
         /// <summary>
         /// Gets the RoutedUICommand for exporting combined image.
