@@ -478,6 +478,8 @@ namespace LytroCompatibleViewer
         catch
           {
           MessageBox.Show(this, "Saving failed.", "LYTRO™ Compatible Viewer", MessageBoxButton.OK, MessageBoxImage.Hand);
+          var ca = e as CancelEventArgs;
+          if (ca != null) ca.Cancel = true;
           }
         this.PopStatus();
         }
