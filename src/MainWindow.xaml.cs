@@ -127,6 +127,7 @@ namespace LytroCompatibleViewer
           if (result == MessageBoxResult.No) break;
           if (result == MessageBoxResult.Yes) { this.OnSaveClicked(this, e); }
           else e.Cancel = true;
+          if (e.Cancel) break;
           }
         }
       this.PopStatus();
