@@ -100,7 +100,9 @@ namespace BrameTix.TheViewer
                 && WasActuallyOnContent(viewer, e))
             {
                 SetPanStartButton(viewer, e.ChangedButton);
-                SetPanStart(viewer, e.GetPosition(viewer) + new Vector(viewer.HorizontalOffset, viewer.VerticalOffset));
+                var start = e.GetPosition(viewer) + new Vector(viewer.HorizontalOffset, viewer.VerticalOffset);
+                if (GetPanStart(viewer) == start) OnPanStartChanged(viewer, default(DependencyPropertyChangedEventArgs));
+                SetPanStart(viewer, start);
                 e.Handled = true;
             }
         }
