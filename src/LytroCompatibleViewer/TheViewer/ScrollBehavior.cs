@@ -89,6 +89,7 @@ namespace BrameTix.TheViewer
             viewer.PreviewMouseMove += OnPreviewMouseMove;
             viewer.PreviewMouseUp += OnPreviewMouseUp;
             viewer.CaptureMouse();
+            viewer.LostMouseCapture += OnLostMouseCapture;
             viewer.Cursor = Cursors.ScrollAll;
         }
 
@@ -118,6 +119,15 @@ namespace BrameTix.TheViewer
                 viewer.ClearValue(ScrollViewer.CursorProperty);
                 e.Handled = true;
             }
+        }
+
+        private static void OnLostMouseCapture(object sender, MouseEventArgs e)
+        {
+            var viewer = (ScrollViewer)sender;
+            viewer.PreviewMouseMove -= OnPreviewMouseMove;
+            viewer.PreviewMouseUp -= OnPreviewMouseUp;
+            viewer.LostMouseCapture -= OnLostMouseCapture;
+            viewer.ClearValue(ScrollViewer.CursorProperty);
         }
 
         private static void OnPreviewMouseMove(object sender, MouseEventArgs e)
