@@ -123,6 +123,7 @@ namespace BrameTix.TheViewer
                 catch { }
             }
 
+            var copied = true;
             using (var rm = new RestartManager())
             {
                 var forceShutdown = false;
@@ -130,7 +131,7 @@ namespace BrameTix.TheViewer
                 rm.RegisterFiles(new[] { destination });
                 if (rm.IsShutdownRequired) { rm.Shutdown(RestartManager.ShutdownOptions.ForceShutdown); forceShutdown = true; }
                 if (!IsShellIntegrationPath(destination))
-                    if (!CopyMe(destination)) return;
+                    copied = CopyMe(destination);
                 if (forceShutdown) rm.Restart();
             }
 
@@ -145,6 +146,7 @@ namespace BrameTix.TheViewer
                 catch { }
             }
 
+            if (!copied) return;
             if (IsShellIntegrationPath(destination))
                 Process.Start(GetShellIntegrationPath(), args);
             else
