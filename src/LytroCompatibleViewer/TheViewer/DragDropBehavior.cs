@@ -386,7 +386,7 @@ namespace BrameTix.TheViewer
 
             // Triggering DropTargetDataDrop event
             DataEventArgs eventArgs =
-                new DataEventArgs(DropTargetDataDropEvent, DropTargetDataDropEvent, e.Data);
+                new DataEventArgs(DropTargetDataDropEvent, control, e.Data);
             eventArgs.InsertionIndex = _Session.TargetInsertionIndex;
             control.RaiseEvent(eventArgs);
 
