@@ -70,6 +70,8 @@ namespace LytroCompatibleViewer
 
             if (_feedbackClient != null)
                 _feedbackClient.CancelAsync();
+
+            base.OnClosed(e);
         }
 
         public bool? ShowDialogAndUpdate()
