@@ -110,6 +110,11 @@ namespace LytroCompatibleViewer
             catch (Exception ex)
             {
                 MessageBox.Show(this, "An error occured when checking the latest version:" + Environment.NewLine + Environment.NewLine + ex.Message, "Latest version", MessageBoxButton.OK, MessageBoxImage.Hand);
+
+                // let the user check again
+                link.Inlines.Clear();
+                link.Inlines.Add("check");
+                link.IsEnabled = true;
             }
         }
 
