@@ -132,7 +132,10 @@ namespace ELTADEX.DravaRel.Shell
         /// </exception>
         public void Load(RegistryScope scope = RegistryScope.Auto)
         {
-            Load(RegistryEx.GetScopedClassesRoot(scope, false));
+            using (RegistryKey classesRoot = RegistryEx.GetScopedClassesRoot(scope, false))
+            {
+                Load(classesRoot);
+            }
         }
 
 
@@ -226,7 +229,10 @@ namespace ELTADEX.DravaRel.Shell
         public void Save(RegistryScope scope = RegistryScope.User,
             RegisterConflictAction onConflict = RegisterConflictAction.AddToOpenWith)
         {
-            Save(RegistryEx.GetScopedClassesRoot(scope, true), onConflict);
+            using (RegistryKey classesRoot = RegistryEx.GetScopedClassesRoot(scope, true))
+            {
+                Save(classesRoot, onConflict);
+            }
         }
 
 
@@ -478,7 +484,10 @@ namespace ELTADEX.DravaRel.Shell
 
             ProgramaticIdentifier progID = new ProgramaticIdentifier(GenerateProgID(extension));
             progID.Verbs.Add(new StaticVerb("open", command));
-            progID.Save(RegistryEx.GetScopedClassesRoot(scope, true));
+            using (RegistryKey classesRoot = RegistryEx.GetScopedClassesRoot(scope, true))
+            {
+                progID.Save(classesRoot);
+            }
             FileType newType = new FileType(extension) { DefaultProgID = progID.ProgID };
             newType.Save(scope, onConflict);
         }
