@@ -165,32 +165,36 @@ namespace ELTADEX.DravaRel.Shell
             }
 
             // The values are stored in the extension’s subkey; an unregistered extension has none.
-            RegistryKey extensionKey = classesRoot.OpenSubKey(_extension);
-            if (extensionKey == null)
+            using (RegistryKey extensionKey = classesRoot.OpenSubKey(_extension))
             {
-                _defaultProgID = _contentType = _perceivedType = null;
+                if (extensionKey == null)
+                {
+                    _defaultProgID = _contentType = _perceivedType = null;
+                    _openWithProgIDs.Clear();
+                    return;
+                }
+
+                // The default ProgID is stored in the key’s default value.
+                _defaultProgID = RegistryEx.GetValue<string>(extensionKey, null, null,
+                    RegistryValueOptions.DoNotExpandEnvironmentNames);
+
+                // The content type is stored in the “Content Type” value.
+                _contentType = RegistryEx.GetValue<string>(extensionKey, "Content Type", null,
+                    RegistryValueOptions.DoNotExpandEnvironmentNames);
+
+                // The perceived type is stored in the “PerceivedType” value.
+                _perceivedType = RegistryEx.GetValue<string>(extensionKey, "PerceivedType", null,
+                    RegistryValueOptions.DoNotExpandEnvironmentNames);
+
+                // Get all value names in the “OpenWithProgids” subkey.
                 _openWithProgIDs.Clear();
-                return;
-            }
-
-            // The default ProgID is stored in the key’s default value.
-            _defaultProgID = RegistryEx.GetValue<string>(extensionKey, null, null,
-                RegistryValueOptions.DoNotExpandEnvironmentNames);
-
-            // The content type is stored in the “Content Type” value.
-            _contentType = RegistryEx.GetValue<string>(extensionKey, "Content Type", null,
-                RegistryValueOptions.DoNotExpandEnvironmentNames);
-
-            // The perceived type is stored in the “PerceivedType” value.
-            _perceivedType = RegistryEx.GetValue<string>(extensionKey, "PerceivedType", null,
-                RegistryValueOptions.DoNotExpandEnvironmentNames);
-
-            // Get all value names in the “OpenWithProgids” subkey.
-            _openWithProgIDs.Clear();
-            RegistryKey openWithProgIDsKey = extensionKey.OpenSubKey("OpenWithProgids");
-            if (openWithProgIDsKey != null)
-            {
-                _openWithProgIDs.AddRange(openWithProgIDsKey.GetValueNames());
+                using (RegistryKey openWithProgIDsKey = extensionKey.OpenSubKey("OpenWithProgids"))
+                {
+                    if (openWithProgIDsKey != null)
+                    {
+                        _openWithProgIDs.AddRange(openWithProgIDsKey.GetValueNames());
+                    }
+                }
             }
         }
 
