@@ -199,6 +199,7 @@ namespace BrameTix.TheViewer
                     Progress.StartWork("Exporting...", _frames.Count);
 
                     string folder = dialog.SelectedPath;
+                    dialog.Dispose();
                     bool aborted = false;
                     for (int i = 0; i < _frames.Count; i++)
                     {
@@ -249,6 +250,7 @@ namespace BrameTix.TheViewer
                     return;
                 }
 
+                dialog.Dispose();
             }
             else base.OnCommandExecuted(sender, e);
         }
