@@ -457,8 +457,10 @@ namespace BrameTix.TheViewer
             {
                 decoder.Decode(blockComponent.Data);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Progress.DoneWithError(
+                    new NotSupportedException("The H.264 decoder is not available on this system or is not compatible with the viewer: " + ex.Message, ex));
             }
         }
 
