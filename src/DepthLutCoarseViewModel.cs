@@ -331,7 +331,11 @@ namespace BrameTix.TheViewer
 			{
 				decoder.Decode(component.Data);
 			}
-			catch { }
+			catch (Exception ex)
+			{
+				this.Progress.DoneWithError(
+					new NotSupportedException("The H.264 decoder is not available on this system or is not compatible with the viewer: " + ex.Message, ex));
+			}
 		}
 
 		private void LoadLut(LightFieldComponent component)
