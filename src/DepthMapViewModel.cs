@@ -260,9 +260,8 @@ namespace BrameTix.TheViewer
                 {
                     for (int x = 0; x < width; ++x)
                     {
-                        float depth = (_depth == null) ? 0f : _depth[x, y];
-                        if (depth < minLambda) minLambda = depth;
-                        if (depth > maxLambda) maxLambda = depth;
+                        if (_depth[x, y] < minLambda) minLambda = _depth[x, y];
+                        if (_depth[x, y] > maxLambda) maxLambda = _depth[x, y];
                     }
                 }
 
